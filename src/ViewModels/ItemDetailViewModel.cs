@@ -1,0 +1,17 @@
+using MelnoFen.Models;
+
+namespace MelnoFen.ViewModels
+{
+    public class ItemDetailViewModel : BaseViewModel
+    {
+        public Item Item { get; set; }
+        /// <summary>
+        /// Item may be null; Title is then null too.
+        /// </summary>
+        public ItemDetailViewModel(Item item = null)
+        {
+            Title = item?.Text;
+            Item = item;
+        }
+    }
+}
