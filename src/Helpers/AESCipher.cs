@@ -12,7 +12,7 @@ namespace MelnoFen.Helpers
     /// </summary>
     public class AESCipher
     {
-        const string key = "YOUR_AES_KEY_HEX";
+        const string key = "4d656c6e6f46656e4465764b65793031";
         const int keySize = 128;
 
         ///<summary>

@@ -14,12 +14,19 @@ namespace MelnoFen.Views
             InitializeComponent();
         }
 
+        // AnnouncementPage shows the school's announcements through this page's code.
+        protected virtual string GetPageUrl() => configApi.GetActivityUrl();
+        protected virtual string UrlFormat => "{0}?devID={1}";
+        protected virtual string NoPageMessage => "ไม่มีกิจกรรมโรงเรียน";
+
         protected override void OnAppearing()
         {
+            (Application.Current as App).OnResumeHandler += Handle_OnResumeHandler;
+
             if (Connectivity.NetworkAccess == NetworkAccess.Internet)
             {
                 configApi = new ConfigDataApi();
-                string activityUrl = configApi.GetActivityUrl();
+                string activityUrl = GetPageUrl();
                 Uri uri;
 
                 // Only an absolute http or https address is loaded. A null, empty or relative
@@ -27,12 +34,12 @@ namespace MelnoFen.Views
                 if (Uri.TryCreate(activityUrl, UriKind.Absolute, out uri) && (uri.Scheme == Uri.UriSchemeHttp || uri.Scheme == Uri.UriSchemeHttps))
                 {
                     string devID = Preferences.Get("device_id", "");
-                    string urlWithParam = string.Format("{0}?devID={1}", activityUrl, devID);
+                    string urlWithParam = string.Format(UrlFormat, activityUrl, devID);
                     AtvBrowser.Source = urlWithParam;
                 }
                 else
                 {
-                    UserDialogs.Instance.Alert("ไม่มีกิจกรรมโรงเรียน", "", "OK");
+                    UserDialogs.Instance.Alert(NoPageMessage, "", "OK");
                 }
             }
             else
@@ -61,6 +68,7 @@ namespace MelnoFen.Views
 
         protected override void OnDisappearing()
         {
+            (Application.Current as App).OnResumeHandler -= Handle_OnResumeHandler;
             base.OnDisappearing();
         }
     }

@@ -29,8 +29,8 @@ namespace MelnoFen.Views
 
         void TapGestureRecognizer_Tapped(object sender, EventArgs e)
         {
-            // Strips a "Tel:" prefix and surrounding spaces from the label text before dialing.
-            PhoneDialer.Open(((sender as Label).FormattedText).ToString().Replace("Tel:", "").Trim());
+            // Strips the label's "โทรศัพท์" prefix and surrounding spaces from the text before dialing.
+            PhoneDialer.Open(((sender as Label).FormattedText).ToString().Replace("โทรศัพท์", "").Trim());
         }
 
         void EmailTapGestureRecognizer_Tapped(object sender, EventArgs e)

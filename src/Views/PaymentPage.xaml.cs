@@ -44,8 +44,13 @@ namespace MelnoFen.Views
 
         }
 
+        // The portal's page to open; TopUpPage opens the same portal at its top-up page.
+        protected virtual string PortalPage => "debt";
+
         protected override void OnAppearing()
         {
+            (Application.Current as App).OnResumeHandler += Handle_OnResumeHandler;
+
             // This runs on every appearance, so the page restarts from the portal's first page
             // each time it is shown.
             if (Connectivity.NetworkAccess == NetworkAccess.Internet)
@@ -55,7 +60,7 @@ namespace MelnoFen.Views
                 string key = "YOUR_PAYMENT_GATEWAY_KEY";
                 // Base64 can contain '+', '/' and '=', so the value is URL-encoded to survive the
                 // query string.
-                string url1 = String.Format("https://portal.example/v1/pgw/default.aspx?key={0}&pno={1}&page={2}", key, HttpUtility.UrlEncode(enc_pno), "debt");
+                string url1 = String.Format("https://portal.example/v1/pgw/default.aspx?key={0}&pno={1}&page={2}", key, HttpUtility.UrlEncode(enc_pno), PortalPage);
                 Browser1.Source = url1;
 
 
@@ -85,6 +90,7 @@ namespace MelnoFen.Views
 
         protected override void OnDisappearing()
         {
+            (Application.Current as App).OnResumeHandler -= Handle_OnResumeHandler;
             base.OnDisappearing();
         }
     }
