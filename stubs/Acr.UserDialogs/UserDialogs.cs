@@ -21,14 +21,12 @@ namespace Acr.UserDialogs
 
     public class ConsoleUserDialogs : IUserDialogs
     {
-        public bool IsLoading { get; private set; }
-
         public void Alert(string message, string title = null, string okText = null) =>
             Console.WriteLine("[alert] " + (string.IsNullOrEmpty(title) ? "" : title + ": ") + message + " [" + okText + "]");
 
-        // The loading mask only covers the screen while it is up; the text screen has nothing to draw.
-        public void ShowLoading(string title = null, MaskType? maskType = null) => IsLoading = true;
+        // The text screen prints once the page's loads have finished, so a loading mask is never seen.
+        public void ShowLoading(string title = null, MaskType? maskType = null) { }
 
-        public void HideLoading() => IsLoading = false;
+        public void HideLoading() { }
     }
 }

@@ -54,16 +54,10 @@ namespace Com.OneSignal
         NotificationReceived received;
         NotificationOpened opened;
 
-        public LOG_LEVEL LogLevel { get; private set; }
-        public string AppId { get; private set; }
+        // Logging, the app id and the iOS and in-focus display settings only matter to the real service.
+        public void SetLogLevel(LOG_LEVEL logLevel, LOG_LEVEL visualLevel) { }
 
-        public void SetLogLevel(LOG_LEVEL logLevel, LOG_LEVEL visualLevel) => LogLevel = logLevel;
-
-        public Builder StartInit(string appId)
-        {
-            AppId = appId;
-            return new Builder(this);
-        }
+        public Builder StartInit(string appId) => new Builder(this);
 
         public void RegisterForPushNotifications() { }
 
@@ -76,11 +70,11 @@ namespace Com.OneSignal
         }
 
         /// <summary>A pushed notification reaches the app: received first, then opened by the user.</summary>
-        public void Deliver(string body, Dictionary<string, object> additionalData = null, string actionId = null)
+        public void Deliver(string body, Dictionary<string, object> additionalData = null)
         {
             var notification = new OSNotification { payload = new OSNotificationPayload { body = body, additionalData = additionalData } };
             received?.Invoke(notification);
-            opened?.Invoke(new OSNotificationOpenedResult { notification = notification, action = new OSNotificationAction { actionID = actionId } });
+            opened?.Invoke(new OSNotificationOpenedResult { notification = notification, action = new OSNotificationAction() });
         }
 
         public class Builder
@@ -91,11 +85,8 @@ namespace Com.OneSignal
 
             internal Builder(OneSignal owner) => this.owner = owner;
 
-            public Dictionary<string, bool> IosSettings { get; private set; }
-            public OSInFocusDisplayOption DisplayOption { get; private set; }
-
-            public Builder Settings(Dictionary<string, bool> settings) { IosSettings = settings; return this; }
-            public Builder InFocusDisplaying(OSInFocusDisplayOption option) { DisplayOption = option; return this; }
+            public Builder Settings(Dictionary<string, bool> settings) => this;
+            public Builder InFocusDisplaying(OSInFocusDisplayOption option) => this;
             public Builder HandleNotificationReceived(NotificationReceived handler) { received = handler; return this; }
             public Builder HandleNotificationOpened(NotificationOpened handler) { opened = handler; return this; }
 

@@ -58,6 +58,13 @@ namespace MelnoFen.Tests
             Assert.Equal(new[] { "Math", "Thai" }, groups[0].HomeworkItems.Select(h => h.SubjectName));
         }
 
+    }
+
+    /// <summary>How the calendar view models key events by day: date-only and timed events, several on one day, an unparsable date.</summary>
+    public class CalendarGroupingTests
+    {
+        public CalendarGroupingTests() => TestPhone.UseServer();
+
         [Fact]
         public void SchoolCalendarPutsDateOnlyAndTimedEventsOnTheirDay()
         {
