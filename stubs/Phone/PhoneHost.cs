@@ -110,8 +110,6 @@ namespace Phone
         /// <summary>A template's content for one item, as a CollectionView, ListView or carousel shows it.</summary>
         public static View Realize(DataTemplate template, object item)
         {
-            if (template is DataTemplateSelector selector)
-                template = selector.SelectTemplate(item, null);
             var content = template.CreateContent();
             var view = content is ViewCell cell ? cell.View : (View)content;
             view.BindingContext = item;
