@@ -62,7 +62,7 @@ namespace MelnoFen.Helpers
             var decryptedData = aesEncryptor.CreateDecryptor().TransformFinalBlock(cipherText, 0, cipherText.Length);
             var plainText = Encoding.UTF8.GetString(decryptedData);
 
-            var xml = plainText.Substring(plainText.LastIndexOf('>') + 1);
+            var xml = plainText.Substring(0, plainText.LastIndexOf('>') + 1);
 
             var root = XElement.Parse(xml);
 

@@ -97,7 +97,7 @@ namespace MelnoFen.Views
             // The load runs off the UI thread and the continuation marshals back with
             // BeginInvokeOnMainThread, because ListView and label properties may only be set on
             // the main thread.
-            Task.Run(async () =>
+            var loading = Task.Run(async () =>
             {
                 data = await new ClassScheduleViewModel().LoadData(studentID);
             }).ContinueWith((result) =>
@@ -105,10 +105,9 @@ namespace MelnoFen.Views
                 Device.BeginInvokeOnMainThread(() =>
                 {
                     ListViewClassSchedule.BindingContext = data;
-                    // Zero groups shows the "no timetable" message in place of the list; a null
-                    // data here throws inside the continuation, and the loading dialog then stays
-                    // up.
-                    if (data.ClassScheduleGroups.Count > 0)
+                    // Zero groups, or a null data when the load failed, shows the "no timetable"
+                    // message in place of the list.
+                    if (data?.ClassScheduleGroups.Count > 0)
                     {
                         ListViewClassSchedule.BindingContext = data;
                         ListViewClassSchedule.IsVisible = true;
@@ -124,13 +123,12 @@ namespace MelnoFen.Views
                     UserDialogs.Instance.HideLoading();
                 });
             });
-            // On the first load only, the calling thread spins until the background load assigns
-            // data, so the page is populated before the method returns; later loads return at once
-            // and the continuation fills the list when it arrives.
+            // On the first load only, the calling thread waits until the background load has
+            // finished, whether or not it succeeded; later loads return at once and the
+            // continuation fills the list when it arrives.
             if (isFirstLoad)
             {
-                while (data == null)
-                { }
+                loading.Wait();
             }
             isFirstLoad = false;
         }

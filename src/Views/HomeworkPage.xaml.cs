@@ -56,9 +56,12 @@ namespace MelnoFen.Views
                 if (e != null)
                 {
                     // The cast yields null if the current item is not a CardSummary, or when the
-                    // carousel has no current item.
+                    // carousel has no current item; then nothing is loaded.
                     CardSummary item = e.CurrentItem as CardSummary;
-                    GetStudentHomeworks(item.StudentID);
+                    if (item != null)
+                    {
+                        GetStudentHomeworks(item.StudentID);
+                    }
                 }
             }
             else
@@ -93,7 +96,7 @@ namespace MelnoFen.Views
         {
             Acr.UserDialogs.UserDialogs.Instance.ShowLoading("", Acr.UserDialogs.MaskType.Black);
             HomeWorkViewModel data = null;
-            Task.Run(async () =>
+            var loading = Task.Run(async () =>
             {
                 data = await new HomeWorkViewModel().LoadData(studentID);
             }).ContinueWith(result => {
@@ -103,8 +106,8 @@ namespace MelnoFen.Views
                 {
                     ListViewHomeworks.BindingContext = data;
                     // data is only null here if LoadData returned null or threw, since
-                    // ContinueWith runs whether or not the task faulted.
-                    if (data.HomeworkGroups.Count > 0)
+                    // ContinueWith runs whether or not the task faulted; it then counts as empty.
+                    if (data?.HomeworkGroups.Count > 0)
                     {
                         ListViewHomeworks.BindingContext = data;
                         ListViewHomeworks.IsVisible = true;
@@ -113,7 +116,8 @@ namespace MelnoFen.Views
                     }
                     else
                     {
-                        // An empty group list shows the no-homework message in place of the list.
+                        // An empty or missing group list shows the no-homework message in place of
+                        // the list.
                         lblDisplayInfo.Text = "ไม่มีข้อมูลการบ้าน";
                         ListViewHomeworks.IsVisible = false;
                         stkDisplayInfo.IsVisible = true;
@@ -121,14 +125,11 @@ namespace MelnoFen.Views
                     Acr.UserDialogs.UserDialogs.Instance.HideLoading();
                 });
             });
-            // On the first load only, this spins until the background task has assigned data, so
-            // the first call blocks the calling thread until LoadData completes.
+            // On the first load only, this waits until the background task has finished, so the
+            // first call blocks the calling thread until LoadData completes or fails.
             if (isFirstLoad)
             {
-                do
-                {
-
-                } while (data == null);
+                loading.Wait();
             }
 
             isFirstLoad = false;

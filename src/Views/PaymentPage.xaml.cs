@@ -17,12 +17,14 @@ namespace MelnoFen.Views
         }
 
         /// <summary>
-        /// Only scbeasy: links are handed to the system. Every other URL is left to the WebView.
+        /// Only scbeasy: links are handed to the system, and the WebView does not load them. Every
+        /// other URL is left to the WebView.
         /// </summary>
         private async void Browser1_Navigating(object sender, WebNavigatingEventArgs e)
         {
             if (e.Url.StartsWith("scbeasy:"))
             {
+                e.Cancel = true;
                 // If no app handles the scheme, the platform's store page opens instead. Other
                 // platforms get nothing.
                 if (await Launcher.CanOpenAsync("scbeasy://"))

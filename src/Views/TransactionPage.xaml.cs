@@ -104,19 +104,18 @@ namespace MelnoFen.Views
                         {
                             // ItemsSource is a UI property, so it is set on the main thread.
                             collectStudents.ItemsSource = cardSummary;
+
+                            var first = cardSummary.FirstOrDefault();
+
+                            if (first != null)
+                            {
+                                studentID = first.StudentID;
+                                // Passing null for the event args tells the handler to load the
+                                // StudentID already stored above, not one from the carousel. Like
+                                // a swipe, this runs on the main thread.
+                                collectStudents_CurrentItemChanged(null, null);
+                            }
                         });
-
-                        var first = cardSummary.FirstOrDefault();
-
-                        if (first != null)
-                        {
-                            studentID = first.StudentID;
-                            // Passing null for the event args tells the handler to load the
-                            // StudentID already stored above, not one from the carousel. This
-                            // continuation runs off the main thread, so studentID is written from
-                            // a background thread.
-                            collectStudents_CurrentItemChanged(null, null);
-                        }
                     });
                 }
             }
@@ -130,7 +129,7 @@ namespace MelnoFen.Views
         {
             TransactionViewModel data = null;
 
-            Task.Run(async () =>
+            var loading = Task.Run(async () =>
             {
                 data = await new TransactionViewModel().LoadData(studentID);
 
@@ -139,7 +138,8 @@ namespace MelnoFen.Views
                 Device.BeginInvokeOnMainThread(() =>
                 {
                     ListViewTrans.BindingContext = data;
-                    if (data.TransactionGroups.Count > 0)
+                    // A null data, when the load failed, shows the empty message too.
+                    if (data?.TransactionGroups.Count > 0)
                     {
                         ListViewTrans.BindingContext = data;
                         ListViewTrans.IsVisible = true;
@@ -157,11 +157,11 @@ namespace MelnoFen.Views
                 });
             });
 
-            // Only on the first call does this method wait until LoadData has assigned data; later
-            // calls return at once and the list fills in when the continuation runs.
+            // Only on the first call does this method wait until LoadData has finished or failed;
+            // later calls return at once and the list fills in when the continuation runs.
             if (isFirstLoad)
             {
-                while (data == null) { }
+                loading.Wait();
             }
 
             isFirstLoad = false;

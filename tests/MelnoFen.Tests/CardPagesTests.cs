@@ -1,4 +1,6 @@
+using System;
 using System.Linq;
+using System.Threading.Tasks;
 using MelnoFen.Helpers;
 using MelnoFen.Models;
 using MelnoFen.Services;
@@ -15,6 +17,11 @@ namespace MelnoFen.Tests
         static Page OpenFromHome(string entry)
         {
             TestPhone.Launch();
+            return Tap(entry);
+        }
+
+        static Page Tap(string entry)
+        {
             ((Button)TestPhone.Tappable(PhoneHost.CurrentPage, entry)).SendClicked();
             PhoneHost.Settle();
             return PhoneHost.CurrentPage;
@@ -81,6 +88,26 @@ namespace MelnoFen.Tests
             SwipeToSecondCard(page);
 
             AssertEmptyMessage(page, "ListViewHomeworks", "ไม่มีข้อมูลการบ้าน");
+            page.FindByName<CarouselView>("collectStudents").CurrentItem = null;
+            AssertEmptyMessage(page, "ListViewHomeworks", "ไม่มีข้อมูลการบ้าน");
+        }
+
+        [Theory]
+        [InlineData("ตารางเรียน", "ListViewClassSchedule", "ไม่มีข้อมูลตารางเรียน")]
+        [InlineData("การบ้าน", "ListViewHomeworks", "ไม่มีข้อมูลการบ้าน")]
+        [InlineData("การใช้บัตร", "ListViewTrans", "ไม่มีรายการใช้จ่ายล่าสุด")]
+        public void AFailedFirstLoadShowsTheEmptyMessageAndHidesTheLoadingMask(string entry, string listName, string message)
+        {
+            var app = TestPhone.Launch();
+            ClassScheduleApi.UriService = HomeworkApi.UriService = TestPhone.Serve("null");
+            // One body for both payment routes: a card for the summary, a transaction list that does not parse.
+            PaymentApi.UriService = TestPhone.Serve(@"[{ ""StudentID"": ""S0001"", ""TransactionDateTime"": ""-"" }]");
+
+            var opening = Task.Run(() => entry == "การใช้บัตร" ? TestPhone.Open(app, entry) : Tap(entry));
+
+            Assert.True(opening.Wait(TimeSpan.FromSeconds(30)), "the page hangs");
+            AssertEmptyMessage(opening.Result, listName, message);
+            Assert.False(TestPhone.Dialogs.Loading);
         }
     }
 }

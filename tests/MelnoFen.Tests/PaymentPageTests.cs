@@ -48,11 +48,21 @@ namespace MelnoFen.Tests
             var page = TestPhone.Open(TestPhone.Launch(), "ยอดค้างชำระ");
             var browser = page.FindByName<WebView>("Browser1");
 
-            var bank = TestPhone.Printed(() => browser.SendNavigating(new WebNavigatingEventArgs(WebNavigationEvent.NewPage, browser.Source, "scbeasy://pay")));
-            var other = TestPhone.Printed(() => browser.SendNavigating(new WebNavigatingEventArgs(WebNavigationEvent.NewPage, browser.Source, "https://portal.example/v1/pgw/next.aspx")));
+            var bankLink = new WebNavigatingEventArgs(WebNavigationEvent.NewPage, browser.Source, "scbeasy://pay");
+            var otherLink = new WebNavigatingEventArgs(WebNavigationEvent.NewPage, browser.Source, "https://portal.example/v1/pgw/next.aspx");
+            var bank = TestPhone.Printed(() => browser.SendNavigating(bankLink));
+            var other = TestPhone.Printed(() => browser.SendNavigating(otherLink));
 
             Assert.Equal("[open] https://play.google.com/store/apps/details?id=com.scb.phone&hl=th", bank.Trim());
+            Assert.True(bankLink.Cancel);
             Assert.Equal("", other);
+            Assert.False(otherLink.Cancel);
+        }
+
+        [Fact]
+        public void CipherReadsBackTheMessageOfAnEncryptedReply()
+        {
+            Assert.Equal("0812345678", AESCipher.Decrypt(AESCipher.Encrypt("<reply><msg>0812345678</msg></reply>")));
         }
     }
 }

@@ -19,9 +19,10 @@ namespace MelnoFen.Tests
     public class Dialogs : IUserDialogs
     {
         public readonly List<string> Alerts = new List<string>();
+        public bool Loading;
         public void Alert(string message, string title = null, string okText = null) => Alerts.Add(message);
-        public void ShowLoading(string title = null, MaskType? maskType = null) { }
-        public void HideLoading() { }
+        public void ShowLoading(string title = null, MaskType? maskType = null) => Loading = true;
+        public void HideLoading() => Loading = false;
     }
 
     /// <summary>The stand-in phone as the tests drive it, against one in-process school server.</summary>
