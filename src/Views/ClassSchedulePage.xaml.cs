@@ -77,11 +77,18 @@ namespace MelnoFen.Views
             {
                 var deviceID = Preferences.Get("device_id", "");
                 // With no stored device id the carousel is left unchanged and no card lookup is
-                // made.
+                // made. A failed lookup leaves it unchanged too, and is told like a lost connection.
                 if (!string.IsNullOrEmpty(deviceID))
                 {
-                    var cardList = GetCardSummary(deviceID);
-                    collectStudents.ItemsSource = cardList;
+                    try
+                    {
+                        var cardList = GetCardSummary(deviceID);
+                        collectStudents.ItemsSource = cardList;
+                    }
+                    catch (Exception)
+                    {
+                        UserDialogs.Instance.Alert("กรุณาตรวจสอบการเชื่อมต่ออินเทอร์เน็ต และลองใหม่อีกครั้ง", "", "OK");
+                    }
                 }
             }
             else

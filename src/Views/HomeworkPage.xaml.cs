@@ -79,11 +79,19 @@ namespace MelnoFen.Views
             {
                 var deviceId = Xamarin.Essentials.Preferences.Get("device_id", "");
                 // With no stored device id, the carousel is left as it was and no cards are
-                // requested.
+                // requested. A failed request leaves it as it was too, and is told like a lost
+                // connection.
                 if (!string.IsNullOrEmpty(deviceId))
                 {
-                    var cards = GetCardSummary(deviceId);
-                    collectStudents.ItemsSource = cards;
+                    try
+                    {
+                        var cards = GetCardSummary(deviceId);
+                        collectStudents.ItemsSource = cards;
+                    }
+                    catch (Exception)
+                    {
+                        Acr.UserDialogs.UserDialogs.Instance.Alert("กรุณาตรวจสอบการเชื่อมต่ออินเทอร์เน็ต และลองใหม่อีกครั้ง", "", "OK");
+                    }
                 }
             }
             else

@@ -102,10 +102,16 @@ namespace MelnoFen.Views
                     {
                         Device.BeginInvokeOnMainThread(() =>
                         {
+                            // A failed lookup is told like a lost connection; the list stays empty.
+                            if (task.IsFaulted)
+                            {
+                                Acr.UserDialogs.UserDialogs.Instance.Alert("กรุณาตรวจสอบการเชื่อมต่ออินเทอร์เน็ต และลองใหม่อีกครั้ง", "", "OK");
+                            }
+
                             // ItemsSource is a UI property, so it is set on the main thread.
                             collectStudents.ItemsSource = cardSummary;
 
-                            var first = cardSummary.FirstOrDefault();
+                            var first = cardSummary?.FirstOrDefault();
 
                             if (first != null)
                             {

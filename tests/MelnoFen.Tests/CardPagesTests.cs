@@ -93,6 +93,22 @@ namespace MelnoFen.Tests
         }
 
         [Theory]
+        [InlineData("ตารางเรียน")]
+        [InlineData("การบ้าน")]
+        public void AFailedCardLookupOnResumeIsToldAndKeepsTheCards(string entry)
+        {
+            var carousel = OpenFromHome(entry).FindByName<CarouselView>("collectStudents");
+            var cards = carousel.ItemsSource;
+            PaymentApi.UriService = "http://127.0.0.1:1/";
+
+            Application.Current.SendResume();
+            PhoneHost.Settle();
+
+            Assert.Contains(TestPhone.Offline, TestPhone.Dialogs.Alerts);
+            Assert.Same(cards, carousel.ItemsSource);
+        }
+
+        [Theory]
         [InlineData("ตารางเรียน", "ListViewClassSchedule", "ไม่มีข้อมูลตารางเรียน")]
         [InlineData("การบ้าน", "ListViewHomeworks", "ไม่มีข้อมูลการบ้าน")]
         [InlineData("การใช้บัตร", "ListViewTrans", "ไม่มีรายการใช้จ่ายล่าสุด")]
