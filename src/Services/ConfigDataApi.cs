@@ -31,7 +31,7 @@ namespace MelnoFen.Services
         /// <summary>
         /// Returns an empty string on any failure, so callers must treat "" as unavailable.
         /// </summary>
-        public string GetAnnounemetUrl()
+        public string GetAnnouncementUrl()
         {
             var url = "";
             try
@@ -49,7 +49,7 @@ namespace MelnoFen.Services
         }
 
         /// <summary>
-        /// Same contract as GetAnnounemetUrl: "" on any failure.
+        /// Same contract as GetAnnouncementUrl: "" on any failure.
         /// </summary>
         public string GetActivityUrl()
         {

@@ -13,7 +13,7 @@ namespace MelnoFen.Views
             lblTitle.Text = "ประชาสัมพันธ์";
         }
 
-        protected override string GetPageUrl() => new ConfigDataApi().GetAnnounemetUrl();
+        protected override string GetPageUrl() => new ConfigDataApi().GetAnnouncementUrl();
         protected override string UrlFormat => "{0}";
         protected override string NoPageMessage => "ไม่มีประชาสัมพันธ์";
     }
