@@ -111,14 +111,14 @@ namespace MelnoFen.Views
                         CalendarCtrl.SelectedDateText = DateTimeThaiConverter.ConvertToThaiStringShort(CalendarCtrl.SelectedDate);
                     });
 
-                    // drcs is filled but not used after the loop.
-                    var drcs = new List<string>();
+                    // studentNames is filled but not used after the loop.
+                    var studentNames = new List<string>();
 
                     foreach (var student in students)
                     {
                         var stuName = string.Format("{0} {1}", student.StudentID, student.StudentFirstNameThai);
 
-                        drcs.Add(stuName);
+                        studentNames.Add(stuName);
                     }
                 }
             }

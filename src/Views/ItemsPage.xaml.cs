@@ -26,8 +26,8 @@ namespace MelnoFen.Views
             {
                 // The tapped StackLayout is the row's template root, so FindByName finds that same
                 // row's hidden NotifyID label, whose Text holds the bound ID.
-                var label = (sender as StackLayout).FindByName<Label>("NotifyID").Text;
-                await Navigation.PushAsync(new ItemDetailPage(label));
+                var notifyId = (sender as StackLayout).FindByName<Label>("NotifyID").Text;
+                await Navigation.PushAsync(new ItemDetailPage(notifyId));
             }
             else
             {
@@ -55,8 +55,8 @@ namespace MelnoFen.Views
              
                 // With no stored device_id, an empty ID is passed on unchanged.
                 string devid = Preferences.Get("device_id", "");
-                var students = GetPushNotifications(devid);
-                collectNotify.ItemsSource = students;
+                var notifications = GetPushNotifications(devid);
+                collectNotify.ItemsSource = notifications;
 
 
 

@@ -62,8 +62,8 @@ namespace MelnoFen.Views
                 string key = "YOUR_PAYMENT_GATEWAY_KEY";
                 // Base64 can contain '+', '/' and '=', so the value is URL-encoded to survive the
                 // query string.
-                string url1 = String.Format("https://portal.example/v1/pgw/default.aspx?key={0}&pno={1}&page={2}", key, HttpUtility.UrlEncode(enc_pno), PortalPage);
-                Browser1.Source = url1;
+                string url = String.Format("https://portal.example/v1/pgw/default.aspx?key={0}&pno={1}&page={2}", key, HttpUtility.UrlEncode(enc_pno), PortalPage);
+                Browser1.Source = url;
 
 
 
