@@ -49,14 +49,12 @@ namespace MelnoFen.ViewModels
         /// </summary>
         public List<ParentVirtualCard> GetStudents(string deviceId)
         {
-            var students = StudentInfoApi.GetStudents(deviceId);
-            return students;
+            return StudentInfoApi.GetStudents(deviceId);
         }
 
         public List<StudentCheckedInView> GetCheckedInData(DateTime dateTimeCurrentMonth, string studentId)
         {
-            var StudentCheckInCal = CheckInApi.GetCheckedInData(dateTimeCurrentMonth, studentId);
-            return StudentCheckInCal;
+            return CheckInApi.GetCheckedInData(dateTimeCurrentMonth, studentId);
         }
 
         /// <summary>

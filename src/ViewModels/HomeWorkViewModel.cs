@@ -42,7 +42,7 @@ namespace MelnoFen.ViewModels
                 var hg = new HomeworkGroup();
                 hg.AssignDate = h.AssignDateStr;
                 var list = HomeworkApi.GetHomeworkByDate(h.AssignDate);
-                hg.TotalHomework = string.Format("จำนวน {0} วิชา", list.Count.ToString());
+                hg.TotalHomework = string.Format("จำนวน {0} วิชา", list.Count);
                 hg.HomeworkItems = new ObservableCollection<StudentHomeworkAssignment>(list);
                 hwg.Add(hg);
 

@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using Xamarin.Forms;
 using System;
 using MelnoFen.ViewModels;
-using static MelnoFen.Models.CardSummary;
 using Acr.UserDialogs;
 using Xamarin.Essentials;
 

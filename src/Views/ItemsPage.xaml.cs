@@ -61,7 +61,7 @@ namespace MelnoFen.Views
 
 
                 // Caching is off, so every reload fetches the image again.
-                imgBackground.Source = new UriImageSource { CachingEnabled = false, Uri = new Uri(String.Format("https://assistant.school.example/connex_bg_ann.png")) };
+                imgBackground.Source = new UriImageSource { CachingEnabled = false, Uri = new Uri("https://assistant.school.example/connex_bg_ann.png") };
             }
             else
             {

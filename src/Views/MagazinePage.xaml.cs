@@ -24,8 +24,7 @@ namespace MelnoFen.Views
             if (Connectivity.NetworkAccess == NetworkAccess.Internet)
             {
 
-                var str = "http://magazine.example/";
-                Browser1.Source = str;
+                Browser1.Source = "http://magazine.example/";
             }
             else
             {

@@ -175,14 +175,11 @@ namespace MelnoFen.Views
 
         public async Task<List<CardSummary>> GetCardSummary(string deviceId)
         {
-            var result = await Task.Run(() =>
+            return await Task.Run(() =>
             {
                 // Runs the API call on a worker thread so the caller's thread is not blocked.
                 return PaymentApi.GetCardSummary(deviceId);
             });
-
-            return result;
-
         }
     }
 }
